@@ -97,10 +97,10 @@ namespace net.xBei.Helper {
         public static QueryCollection GetQuery(this Uri uri) {
             var qs = QueryString.FromUriComponent(uri);
             // The leading '?' is dropped before splitting; an empty query gives no pairs. A pair
-            // without '=' gets an empty value, and any text after a second '=' is discarded.
+            // without '=' gets an empty value, and all after the first '=' is the value.
             var param = (qs.Value?.StartsWith("?") ?? false ? qs.Value[1..] : qs.Value)!
                 .Split("&", StringSplitOptions.RemoveEmptyEntries)
-                .Select(s => s.Split("="));
+                .Select(s => s.Split("=", 2));
             var paramDic = new Dictionary<string, StringValues>();
             foreach (var d in param) {
                 var key = Uri.UnescapeDataString(d[0]);
@@ -111,7 +111,7 @@ namespace net.xBei.Helper {
                 }
                 // Repeated keys are merged into one multi-valued entry, e.g. "a=1&a=2" yields a =
                 // ["1", "2"].
-                paramDic[key] += value;
+                paramDic[key] = StringValues.Concat(paramDic[key], value);
             }
             return new QueryCollection(paramDic);
         }
