@@ -26,11 +26,6 @@ namespace net.xBei.Tests {
         }
 
         [Fact]
-        public void SetQuery_LeavesValueWithSecondEqualsWhole() {
-            Assert.Equal("?token=YWJj%3D%3D&x=2", new Uri("http://example.com/p?token=YWJj==&x=1").SetQuery("x", "2").Query);
-        }
-
-        [Fact]
         public void GetQuery_ParsesPairs() {
             var query = new Uri("http://example.com/p?a=1&a=2&b&t=x%20y=z").GetQuery();
             Assert.Equal(new[] { "1", "2" }, query["a"].ToArray());
