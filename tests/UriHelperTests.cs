@@ -49,13 +49,14 @@ namespace net.xBei.Tests {
             Assert.Equal("http://example.com/a%20b/c%2bd?x=1", "http://example.com/a b/c+d?x=1".EncodePath());
             Assert.Equal("http://example.com:8080/a%20b", "http://example.com:8080/a b".EncodePath());
             Assert.Equal("http://example.com/a", "http://example.com:80/a".EncodePath());
+            Assert.Equal("a b/c", "a b/c".EncodePath());
         }
 
         [Fact]
-        public void IsWebSocketLocation_NeedsWsSchemeAndPort() {
+        public void IsWebSocketLocation_NeedsWsScheme() {
             Assert.True("ws://127.0.0.1:8080/chat".IsWebSocketLocation());
             Assert.True("wss://example.com:443".IsWebSocketLocation());
-            Assert.False("ws://example.com/chat".IsWebSocketLocation());
+            Assert.True("wss://my-host.example.com/chat".IsWebSocketLocation());
             Assert.False("http://example.com:80".IsWebSocketLocation());
             Assert.False("".IsWebSocketLocation());
         }

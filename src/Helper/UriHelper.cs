@@ -162,8 +162,8 @@ namespace net.xBei.Helper {
 
         #region Encode
         public static string EncodePath(this string url) {
-            // Text that cannot be parsed as an address is returned unchanged.
-            if (!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out var uri))
+            // Text that cannot be parsed as an absolute address is returned unchanged.
+            if (!Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out var uri) || !uri.IsAbsoluteUri)
                 return url;
             // Each segment is encoded on its own so the '/' separators survive. '+' is written as
             // "%2b" so it is not read back as a space.

@@ -8,7 +8,7 @@ namespace net.xBei.Helper {
 
         #region Location
         public static bool IsWebSocketLocation(this string location) => !string.IsNullOrWhiteSpace(location) && regLocation.IsMatch(location);
-        private static readonly Regex regLocation = new("^ws{1,2}:\\/\\/[\\.a-z0-9:]+?:\\d{2,5}(\\/.+)?$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static readonly Regex regLocation = new("^ws{1,2}:\\/\\/[\\.a-z0-9:-]+?(:\\d{2,5})?(\\/.+)?$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         #endregion Location
     }
 }
