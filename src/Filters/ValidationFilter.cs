@@ -21,7 +21,7 @@ namespace net.xBei.Filters {
                     )).ToArray()
                 };
                 context.Result = new Microsoft.AspNetCore.Mvc.BadRequestObjectResult(errorResponse);
-            };
+            }
             // next is still called after replacing the result, so the 400 reply gets written.
             await next.Invoke();
         }
