@@ -32,8 +32,8 @@ namespace net.xBei.Tests {
             Assert.False(response.Success);
             Assert.Equal(400, response.Code);
             Assert.Equal("输入参数错误", response.Message);
-            var field = Assert.Single((IEnumerable<(string Value, object? RawValue, IEnumerable<string>? Errors)>)response.Data!);
-            Assert.Equal("UserName", field.Value);
+            var field = Assert.Single((IEnumerable<(string Key, object? RawValue, IEnumerable<string>? Errors)>)response.Data!);
+            Assert.Equal("UserName", field.Key);
             Assert.Equal(["required"], field.Errors!);
             Assert.Equal(2, ran);
         }

@@ -15,7 +15,7 @@ namespace net.xBei.Filters {
                     Code = 400,
                     Message = "输入参数错误",
                     Data = context.ModelState.Where(x => x.Value?.Errors.Count > 0).Select(err => (
-                       Value: err.Key,
+                       Key: err.Key,
                        RawValue: err.Value?.RawValue,
                        Errors: err.Value?.Errors.Select(e => e.ErrorMessage)
                     )).ToArray()
