@@ -183,19 +183,19 @@ namespace net.xBei.Helper {
         public static bool IsDefaultPort(this Uri uri, out int defaultPort) {
             if (uri.Scheme == Uri.UriSchemeFtp) {
                 defaultPort = 21;
-                return 21 == uri.Port;
+                return defaultPort == uri.Port;
             }
             else if (uri.Scheme == Uri.UriSchemeHttp) {
                 defaultPort = 80;
-                return 80 == uri.Port;
+                return defaultPort == uri.Port;
             }
             else if (uri.Scheme == Uri.UriSchemeHttps) {
                 defaultPort = 443;
-                return 443 == uri.Port;
+                return defaultPort == uri.Port;
             }
             else if (uri.Scheme == Uri.UriSchemeNntp) {
                 defaultPort = 119;
-                return 119 == uri.Port;
+                return defaultPort == uri.Port;
             }
             else {
                 defaultPort = -1;
